@@ -80,6 +80,15 @@ namespace Managed.Metrology
 		PROP_TIME,
 		PROP_TEMPERATURE,
 		//Points and Coordinate Systems
-		PROP_COPLANARITY
+		PROP_COPLANARITY,
+		//Report properties
+		PROP_STATION_NAME,
+		PROP_INTEGER,
+		PROP_TOLERANCE,
+		PROP_CONE_ANGLE,
+		PROP_START_ANGLE,
+		PROP_END_ANGLE,
+		PROP_INCLUDED_ANGLE,
+		PROP_ANGLE_VALUE
 	}
 }
