@@ -84,7 +84,7 @@ namespace WPFApplication
                 Log.Error(ex.Message);
             }
 
-            MessageWindow dlg = new MessageWindow(WindowStartupLocation.CenterOwner, CAPTION, MESSAGE, OK, SystemIcons.Error);
+            NetUtility.Windows.Controls.MessageWindow dlg = new NetUtility.Windows.Controls.MessageWindow(WindowStartupLocation.CenterOwner, MESSAGE, CAPTION, OK, SystemIcons.Error);
             dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             // Setting Owner to a native handle lets a Win32 parent own this WPF dialog, so
             // CenterOwner centres on it and the dialog stays above it. The helper instance need
@@ -144,16 +144,23 @@ namespace WPFApplication
         }
 
         /// <summary>
-        /// Changes only the calling thread's culture and TypeConverter.NumberFormat. The reporting
-        /// thread keeps the culture it was started with.
+        /// Changes the calling thread's culture and TypeConverter.NumberFormat, then gives the
+        /// reporting thread the same adjusted culture and re-formats the report's items.
         /// </summary>
         public void UpdateCulture(CultureInfo cultureInfo)
         {
             SetCulture(ref cultureInfo);
             LocalizationManager.UpdateValues();
 
-            // Queues an empty action and returns without waiting for it.
-            ReportingDispatcher.BeginInvoke(new Action(() => { }), DispatcherPriority.Loaded);
+            // Queued without waiting: the reporting thread takes the new culture, then every page
+            // refreshes its items so their numbers re-format.
+            ReportingDispatcher.BeginInvoke(new Action(() =>
+            {
+                Thread.CurrentThread.CurrentCulture = cultureInfo;
+                Thread.CurrentThread.CurrentUICulture = cultureInfo;
+                foreach (var page in report.Document.Pages.Items)
+                    page.UpdateInstructions();
+            }), DispatcherPriority.Loaded);
         }
 
         /// <summary>

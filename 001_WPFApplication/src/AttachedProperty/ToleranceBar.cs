@@ -8,8 +8,8 @@ using WPFApplication.ViewModel;
 namespace WPFApplication.AttachedProperty
 {
     /// <summary>
-    /// Draws a tolerance bar into a Canvas whenever the Measurement value changes. Shapes are added
-    /// without clearing the canvas, so each change stacks on what is already there.
+    /// Draws a tolerance bar into a Canvas whenever the Measurement value changes. The canvas is
+    /// cleared first, so each change replaces the bar drawn before.
     /// </summary>
     public class ToleranceBar
     {
@@ -20,6 +20,7 @@ namespace WPFApplication.AttachedProperty
             if (obj is Canvas && args.NewValue != null)
             {
                 Canvas canvas = (Canvas)obj;
+                canvas.Children.Clear();
                 // NaN means the size is unset, in which case the bar defaults to 80 by 12.
                 canvas.Width = !double.IsNaN(canvas.Width) ? canvas.Width : 80;
                 canvas.Height = !double.IsNaN(canvas.Height) ? canvas.Height : 12;

@@ -1,12 +1,12 @@
 using WPFApplication.ViewModel;
-using CynoTia.Utility.Managed;
+using static CynoTia.Utility.Managed;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Data;
-using DSMetrology = WPFApplication.Managed.Metrology;
+using DSMetrology = Managed.Metrology;
 
 namespace WPFApplication.Converter
 {
@@ -44,13 +44,13 @@ namespace WPFApplication.Converter
                     return FormatProperty(value, instructionProperty.Type, instructionProperty.Document, targetType);
                 }
                 else if (values[0].GetType() == typeof(DateTime) &&
-                    instructionProperty.Type == DSMetrology.PROPERTY_TYPE.sPropTimestamp)
+                    instructionProperty.Type == DSMetrology.PROPERTY_TYPE.PROP_TIME)
                 {
                     // The timestamp is converted to local time for display.
                     return ((DateTime)values[0]).ToLocalTime();
                 }
-                else if (instructionProperty.Type == DSMetrology.PROPERTY_TYPE.sPropStringValue ||
-                    instructionProperty.Type == DSMetrology.PROPERTY_TYPE.sPropStationName)
+                else if (instructionProperty.Type == DSMetrology.PROPERTY_TYPE.PROP_TEXT ||
+                    instructionProperty.Type == DSMetrology.PROPERTY_TYPE.PROP_STATION_NAME)
                 {
                     return (string)values[0];
                 }
@@ -87,42 +87,42 @@ namespace WPFApplication.Converter
             // otherwise. Any property type not listed is treated as a length.
             switch (property_type)
             {
-                case DSMetrology.PROPERTY_TYPE.sPropNumberValue:
+                case DSMetrology.PROPERTY_TYPE.PROP_NUMBER:
                     if (targetType == typeof(string))
                     {
                         return NumberToString(value, document);
                     }
                     return value;
-                case DSMetrology.PROPERTY_TYPE.sPropInteger:
-                case DSMetrology.PROPERTY_TYPE.sPropTolerance:
+                case DSMetrology.PROPERTY_TYPE.PROP_INTEGER:
+                case DSMetrology.PROPERTY_TYPE.PROP_TOLERANCE:
                     if (targetType == typeof(string))
                     {
                         return NumberToIntegerString(value, document);
                     }
                     return value;
-                case DSMetrology.PROPERTY_TYPE.sPropAngle:
-                case DSMetrology.PROPERTY_TYPE.sPropConeAngle:
-                case DSMetrology.PROPERTY_TYPE.sPropStartAngle:
-                case DSMetrology.PROPERTY_TYPE.sPropEndAngle:
-                case DSMetrology.PROPERTY_TYPE.sPropIncludedAngle:
+                case DSMetrology.PROPERTY_TYPE.PROP_ANGLE_2D:
+                case DSMetrology.PROPERTY_TYPE.PROP_CONE_ANGLE:
+                case DSMetrology.PROPERTY_TYPE.PROP_START_ANGLE:
+                case DSMetrology.PROPERTY_TYPE.PROP_END_ANGLE:
+                case DSMetrology.PROPERTY_TYPE.PROP_INCLUDED_ANGLE:
                     if (targetType == typeof(string))
                     {
                         return AngleToString(value, document);
                     }
                     return AngleInUnits(value, document);
-                case DSMetrology.PROPERTY_TYPE.sPropAmbientTemp:
+                case DSMetrology.PROPERTY_TYPE.PROP_TEMPERATURE:
                     if (targetType == typeof(string))
                     {
                         return AmbientTemperatureToString(value, document);
                     }
                     return AmbientTemperatureInUnits(value, document);
-                case DSMetrology.PROPERTY_TYPE.sPropAreaValue:
+                case DSMetrology.PROPERTY_TYPE.PROP_AREA:
                     if (targetType == typeof(string))
                     {
                         return AreaToString(value, document);
                     }
                     return AreaInUnits(value, document);
-                case DSMetrology.PROPERTY_TYPE.sPropVolumeValue:
+                case DSMetrology.PROPERTY_TYPE.PROP_VOLUME:
                     if (targetType == typeof(string))
                     {
                         return VolumeToString(value, document);
@@ -146,7 +146,7 @@ namespace WPFApplication.Converter
         public static string AngleToString(double value, IDocument document)
         {
             string strValue;
-            if (document.AngleUnits == AngleUnits.degdecimal)
+            if (document.AngleUnits == AngleUnits.DecDeg)
             {
                 // The precision setting depends on the angle units: decimal degrees use
                 // DecDegPrecision, and other units use DegMinSecPrecision.
@@ -168,7 +168,7 @@ namespace WPFApplication.Converter
         /// <returns></returns>
         private static string AmbientTemperatureToString(double value, IDocument document)
         {
-            if (document.TemperatureUnits == TemperatureUnits.cCelsius)
+            if (document.TemperatureUnits == TemperatureUnits.Celsius)
             {
                 // Celsius is shown with two decimals, and Fahrenheit below with one.
                 return string.Format(Utility.TypeConverter.NumberFormat, "{0:F2}", value);
@@ -187,9 +187,9 @@ namespace WPFApplication.Converter
             // millimetres or 1 in inches. Any other unit keeps the stored value.
             switch (document.LengthUnits)
             {
-                case LengthUnits.mmMillimeter:
+                case LengthUnits.Metric:
                     return 1000.0;
-                case LengthUnits.inInch:
+                case LengthUnits.English:
                     return 1000.0 / 25.4;
             }
             return 1.0;
@@ -204,9 +204,9 @@ namespace WPFApplication.Converter
         {
             switch (document.LengthUnits)
             {
-                case LengthUnits.mmMillimeter:
+                case LengthUnits.Metric:
                     return document.MillimeterPrecision;
-                case LengthUnits.inInch:
+                case LengthUnits.English:
                     return document.InchPrecision;
             }
             // -1 means there is no precision for the unit, and DoubleToString then returns the
@@ -390,7 +390,7 @@ namespace WPFApplication.Converter
         /// <returns></returns>
         private static double AmbientTemperatureInUnits(double value, IDocument document)
         {
-            if (document.TemperatureUnits == TemperatureUnits.cCelsius)
+            if (document.TemperatureUnits == TemperatureUnits.Celsius)
             {
                 return value;
             }
@@ -406,11 +406,11 @@ namespace WPFApplication.Converter
         private static double AreaInUnits(double value, IDocument document)
         {
             double conversion = 1.0;
-            if (document.LengthUnits == LengthUnits.mmMillimeter)
+            if (document.LengthUnits == LengthUnits.Metric)
             {
                 conversion = 1000.0;
             }
-            else if (document.LengthUnits == LengthUnits.inInch)
+            else if (document.LengthUnits == LengthUnits.English)
             {
                 conversion = 1000.0 / 25.4;
             }
@@ -429,11 +429,11 @@ namespace WPFApplication.Converter
         private static double VolumeInUnits(double value, IDocument document)
         {
             double conversion = 1.0;
-            if (document.LengthUnits == LengthUnits.mmMillimeter)
+            if (document.LengthUnits == LengthUnits.Metric)
             {
                 conversion = 1000.0;
             }
-            else if (document.LengthUnits == LengthUnits.inInch)
+            else if (document.LengthUnits == LengthUnits.English)
             {
                 conversion = 1000.0 / 25.4;
             }
@@ -450,11 +450,11 @@ namespace WPFApplication.Converter
         /// <returns></returns>
         private static double LengthInUnits(double value, IDocument document)
         {
-            if (document.LengthUnits == LengthUnits.mmMillimeter)
+            if (document.LengthUnits == LengthUnits.Metric)
             {
                 return value * 1000.0;
             }
-            else if (document.LengthUnits == LengthUnits.inInch)
+            else if (document.LengthUnits == LengthUnits.English)
             {
                 return value * (1000.0 / 25.4);
             }

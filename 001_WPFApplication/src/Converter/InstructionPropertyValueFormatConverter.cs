@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using DSMetrology = WPFApplication.Managed.Metrology;
+using DSMetrology = Managed.Metrology;
 
 namespace WPFApplication.Converter
 {
@@ -39,7 +39,7 @@ namespace WPFApplication.Converter
 
                     // Only angle values are reformatted. Any other double is passed through
                     // unformatted, unlike the property converter, which formats every type.
-                    if (instructionProperty.Type == DSMetrology.PROPERTY_TYPE.sPropAngleValue)
+                    if (instructionProperty.Type == DSMetrology.PROPERTY_TYPE.PROP_ANGLE_VALUE)
                     {
                         return InstructionPropertyFormatConverter.AngleToString(value, instructionProperty.Document);
                     }

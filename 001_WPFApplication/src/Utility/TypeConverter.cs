@@ -11,12 +11,10 @@ using System.Windows.Media.Converters;
 using WPFApplication.Template;
 using WPFApplication.View;
 using WPFApplication.ViewModel;
-using WPFApplication.ViewModel.Command;
-using CynoTia.Utility.Managed;
-using WPFApplication.Interface;
+using static CynoTia.Utility.Managed;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using DSMetrology = WPFApplication.Managed.Metrology;
+using DSMetrology = Managed.Metrology;
 
 namespace WPFApplication.Utility
 {
@@ -237,10 +235,10 @@ namespace WPFApplication.Utility
                 // Any other unit value leaves the result as an empty string.
                 switch (angleUnits)
                 {
-                    case AngleUnits.degdecimal:
+                    case AngleUnits.DecDeg:
                         degree = value.ToString("N", numberFormatInfo);
                         break;
-                    case AngleUnits.degminsec:
+                    case AngleUnits.DegMinSec:
                         degree = DegreeToDegMinSec(value, numberFormatInfo);
                         break;
                 }

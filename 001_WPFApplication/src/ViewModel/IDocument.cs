@@ -10,13 +10,8 @@ namespace WPFApplication.ViewModel
     using System.Windows.Media.Imaging;
     using Managed;
     using Managed.Metrology;
-    using CynoTia.Utility.Managed;
-    using Printing;
-    using NetUtility.System.Printing;
-    using NetUtility.System.Collections.Generic;
+    using static CynoTia.Utility.Managed;
     using NetUtility.Imaging;
-    using NetUtility.Input;
-    using NetUtility.Dispatcher;
 
     /// <summary>
     /// Contract for a report document: page layout, display flags, part and unit information, and

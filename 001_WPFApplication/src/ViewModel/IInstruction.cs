@@ -6,8 +6,7 @@ namespace WPFApplication.ViewModel
     using Managed.Metrology;
     using WPFApplication.ViewModel.Reporting;
     using WPFApplication.Model;
-    using CynoTia.Metrology;
-    using CynoTia.Utility.Managed;
+    using static CynoTia.Utility.Managed;
 
     /// <summary>
     /// An instruction that can be cloned, disposed and ordered against other instructions.

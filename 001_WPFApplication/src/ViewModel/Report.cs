@@ -75,8 +75,9 @@ namespace WPFApplication.ViewModel
         {
             set
             {
-                // Only the "add new" entry reacts. It opens the template creator as a modal dialog
-                // over the report window, and any other selection does nothing here.
+                // The "add new" entry opens the template creator as a modal dialog over the report
+                // window; any other template becomes the document's header, as a copy bound to
+                // this document.
                 if (value.Name.Equals(Templates.AddNewString))
                 {
                     var templateCreator = new TemplateCreator(document);
@@ -84,6 +85,11 @@ namespace WPFApplication.ViewModel
                     templateCreator.View = view;
                     view.Owner = ReportViewWindow;
                     view.ShowDialog();
+                }
+                else
+                {
+                    document.TemplateName = value.Name;
+                    document.Header = new Grid((Grid)value, document);
                 }
             }
         }

@@ -1,11 +1,10 @@
 using WPFApplication.Template;
 using WPFApplication.View;
-using WPFApplication.ViewModel.Command;
-using CynoTia.Utility.Managed;
+using static CynoTia.Utility.Managed;
 using NetUtility;
 using System.Windows;
 using System.Runtime.Serialization;
-using DSMetrology = WPFApplication.Managed.Metrology;
+using DSMetrology = Managed.Metrology;
 
 namespace WPFApplication.ViewModel
 {

@@ -201,7 +201,7 @@ namespace WPFApplication.ViewModel.Reporting
                 // the loop goes on.
                 try {
                     IInstruction instructionItem = (IInstruction)item;
-                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.TEXT_INSTRUCTION_CLASS) {
+                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.IC_TextInstruction) {
                         textInstructions.Add(item);
                     }
                 }
@@ -225,7 +225,7 @@ namespace WPFApplication.ViewModel.Reporting
                 try
                 {
                     IInstruction instructionItem = (IInstruction)item;
-                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.TEXT_PROMPT_CLASS)
+                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.IC_TextPrompt)
                     {
                         textPrompts.Add(item);
                     }
@@ -271,7 +271,7 @@ namespace WPFApplication.ViewModel.Reporting
                 if (item is IInstruction)
                 {
                     IInstruction instructionItem = (IInstruction)item;
-                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.TEXT_INSTRUCTION_CLASS || instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.TEXT_PROMPT_CLASS)
+                    if (instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.IC_TextInstruction || instructionItem.ClassType == Managed.Metrology.Instruction_Class_Type.IC_TextPrompt)
                     {
                         item.Update();
                     }
