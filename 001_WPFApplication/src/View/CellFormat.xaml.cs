@@ -8,5 +8,9 @@ namespace WPFApplication.View {
 			// Child elements inherit this item as their binding source.
 			DataContext = item;
 		}
+
+		private void OKButton_Click(object sender, RoutedEventArgs e) {
+			DialogResult = true;
+		}
 	}
 }
