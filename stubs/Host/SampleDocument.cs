@@ -2,6 +2,7 @@
 // document the host hands the component, with a few sample instructions.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Printing;
@@ -20,7 +21,7 @@ namespace Host
     /// A Letter page in WPF units (1/96 inch), metric units, and six instructions in program order:
     /// four features and a text instruction and prompt. Lengths are in metres, angles in radians.
     /// </summary>
-    public class SampleDocument : IDocument
+    public class SampleDocument : IDocument, INotifyPropertyChanged
     {
         /// <summary>
         /// Room kept on each page for the header and the feature header.
@@ -28,6 +29,7 @@ namespace Host
         private const double HeaderHeight = 160;
 
         private readonly List<Instruction> instructions = new List<Instruction>();
+        private Item header;
 
         public SampleDocument()
         {
@@ -72,7 +74,20 @@ namespace Host
         public BitmapSource PrintIcon { get { return null; } }
         public Templates Templates { get; private set; }
         public Pages Pages { get; private set; }
-        public Item Header { get; set; }
+        /// <summary>
+        /// Tells the pages when the report picks another header template.
+        /// </summary>
+        public Item Header
+        {
+            get { return header; }
+            set
+            {
+                header = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("Header"));
+            }
+        }
+        public event PropertyChangedEventHandler PropertyChanged;
         public Item FeatureHeader { get; private set; }
         public Item Schematic { get; private set; }
         public double PointsViewScale { get; set; }
