@@ -254,7 +254,10 @@ namespace WPFApplication
         {
             CompanyConfiguration dlg = new CompanyConfiguration(new CompanyInfo(user, company));
             new WindowInteropHelper(dlg) { Owner = handleToParentWindow };
-            dlg.ShowDialog();
+            // After OK the reporting thread sets the header again, as choosing a template does, so
+            // the report shows the new name, address and logo.
+            if (dlg.ShowDialog().GetValueOrDefault())
+                ReportingDispatcher.BeginInvoke(new Action(() => report.Document.Header = new ViewModel.Grid((ViewModel.Grid)report.Document.Header, report.Document)), DispatcherPriority.Normal);
         }
 
         public string GetReportingWindowProperties() 
@@ -277,8 +280,12 @@ namespace WPFApplication
 
         public bool IsReportingViewOpen() 
         {
-            // Returns false until the reporting thread has created the view.
-            return reportView != null && reportView.Visibility == Visibility.Visible;
+            bool viewOpen = false;
+            // Returns false until the reporting thread has created the view; the view is read on
+            // its own thread, as in IsReportingWindowMaximized.
+            if (reportView != null)
+                ReportingDispatcher.BeginInvoke(new Action(() => viewOpen = reportView.Visibility == Visibility.Visible), DispatcherPriority.Send).Wait();
+            return viewOpen;
         }
 
         public void EnableButtons(bool value) 

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 using WPFApplication.ViewModel;
 
 namespace WPFApplication.View {
@@ -10,6 +11,8 @@ namespace WPFApplication.View {
 		}
 
 		private void OKButton_Click(object sender, RoutedEventArgs e) {
+			// Enter on the default button leaves the focus in the box: moving it writes the box.
+			((Button)sender).Focus();
 			DialogResult = true;
 		}
 	}

@@ -107,9 +107,9 @@ namespace WPFApplication.View
                 if (((Item)comboBox.SelectedItem).Name.Equals(WPFApplication.ViewModel.Reporting.Templates.AddNewString))
                 {
                     handleTemplateSelection = false;
-                    // Assumes a previous item existed; if nothing was selected before,
-                    // RemovedItems is empty and indexing it throws.
-                    comboBox.SelectedItem = e.RemovedItems[0];
+                    // When nothing was selected before, RemovedItems is empty and the selection
+                    // goes back to nothing.
+                    comboBox.SelectedItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
                 }
             }
         }

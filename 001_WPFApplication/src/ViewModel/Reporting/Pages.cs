@@ -40,8 +40,10 @@ namespace WPFApplication.ViewModel.Reporting
 
         /// <summary>
         /// Each page in turn gives its excess to the next page, adding one when needed, or takes
-        /// from the next page what fits in its space. Empty trailing pages are then removed and
-        /// every filler takes up its page's remaining space.
+        /// from the next page what fits in its space. A page never gives up its first item, and a
+        /// page with nothing on it takes at least the next page's first item, so an item taller
+        /// than a page stays on its own page. Empty trailing pages are then removed and every
+        /// filler takes up its page's remaining space.
         /// </summary>
         private void Paginate()
         {
@@ -49,6 +51,8 @@ namespace WPFApplication.ViewModel.Reporting
             {
                 Page page = items[i];
                 IList<Item> excess = page.GetExcessContent();
+                if (page.HasContent)
+                    excess.Remove(page.FirstContent);
                 if (excess.Count > 0)
                 {
                     if (i == items.Count - 1)
@@ -60,6 +64,8 @@ namespace WPFApplication.ViewModel.Reporting
                 {
                     Page nextPage = items[i + 1];
                     IList<Item> contents = nextPage.GetContents(page.AvailableSpace);
+                    if (contents.Count == 0 && !page.HasContent && page.Schematics.Items.Count == 0 && nextPage.HasContent)
+                        contents.Add(nextPage.FirstContent);
                     nextPage.RemoveContents(contents);
                     page.AddContents(contents);
                 }
