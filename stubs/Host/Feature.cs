@@ -8,12 +8,13 @@ using WPFApplication.ViewModel;
 namespace Host
 {
     /// <summary>
-    /// A measured feature with its bilateral and form tolerances. The document fills the lists.
+    /// A measured feature with its bilateral and form tolerances and its properties. The document
+    /// adds the rows; the lists hold those the report's property filter lets through.
     /// </summary>
     public class Feature : Instruction, IFeature
     {
-        private readonly List<BilateralTolerance> bilateralTolerances = new List<BilateralTolerance>();
-        private readonly List<FormTolerance> tolerances = new List<FormTolerance>();
+        private readonly List<InstructionProperty> rows = new List<InstructionProperty>();
+        private readonly List<InstructionProperty> exportedRows = new List<InstructionProperty>();
         private readonly List<IFeature> referencedFeatures = new List<IFeature>();
 
         public Feature(IDocument document, string dataTemplateKey, string name, Instruction_Class_Type classType, string type, int index, string systemName)
@@ -29,35 +30,48 @@ namespace Host
 
         public string SystemType { get { return "Cartesian"; } }
 
-        public IList<BilateralTolerance> BilateralTolerances { get { return bilateralTolerances; } }
+        public IList<BilateralTolerance> BilateralTolerances { get { return rows.Where(IsShown).OfType<BilateralTolerance>().ToList(); } }
 
-        public IList<FormTolerance> Tolerances { get { return tolerances; } }
+        public IList<FormTolerance> Tolerances { get { return rows.Where(IsShown).OfType<FormTolerance>().ToList(); } }
+
+        /// <summary>
+        /// The rows that are not tolerances.
+        /// </summary>
+        public override IList<InstructionProperty> Properties { get { return rows.Where(row => !(row is ITolerance) && IsShown(row)).ToList(); } }
 
         public IList<IFeature> ReferencedFeatures { get { return referencedFeatures; } }
 
         public bool ExportingCameraSnapshots { get { return false; } }
 
         /// <summary>
-        /// Both kinds of tolerance, for the document's filters.
+        /// Adds a bilateral tolerance, a form tolerance or a property; an exported row is one the
+        /// host exports, which the Exported filter shows.
         /// </summary>
-        public IEnumerable<ITolerance> AllTolerances
+        public void Add(InstructionProperty row, bool exported)
         {
-            get { return bilateralTolerances.Cast<ITolerance>().Concat(tolerances); }
+            rows.Add(row);
+            if (exported)
+            {
+                exportedRows.Add(row);
+            }
         }
 
         /// <summary>
-        /// Out of tolerance when any tolerance is, within when any is toleranced, else undefined.
+        /// All: every row; Toleranced and Out of tolerance: the tolerances that are; Exported: the
+        /// exported rows.
         /// </summary>
-        public override InstructionStatus Status
+        private bool IsShown(InstructionProperty row)
         {
-            get
+            ITolerance tolerance = row as ITolerance;
+            if (document.DisplayTolerancedProperties)
             {
-                if (AllTolerances.Any(tolerance => tolerance.IsOutOfTolerance))
-                {
-                    return InstructionStatus.OutOfTolerance;
-                }
-                return AllTolerances.Any(tolerance => tolerance.IsToleranced) ? InstructionStatus.WithinTolerance : InstructionStatus.Undefined;
+                return tolerance != null && tolerance.IsToleranced;
             }
+            if (document.DisplayOutOfToleranceProperties)
+            {
+                return tolerance != null && tolerance.IsOutOfTolerance;
+            }
+            return !document.DisplayExportedProperties || exportedRows.Contains(row);
         }
     }
 }

@@ -3,8 +3,10 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
+using System.IO;
 using System.Printing;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Interop;
 using WPFApplication;
 
@@ -75,19 +77,34 @@ namespace Host
             CultureButton.Content = "Change culture to " + previous;
         }
 
+        /// <summary>
+        /// While the host runs a program, the report's buttons are off.
+        /// </summary>
+        private void ProgramRunning(object sender, RoutedEventArgs e)
+        {
+            app.EnableButtons(!((CheckBox)sender).IsChecked.GetValueOrDefault());
+        }
+
+        private void SimulatedMachineDisabled(object sender, RoutedEventArgs e)
+        {
+            app.SimMachDisabled(((CheckBox)sender).IsChecked.GetValueOrDefault());
+        }
+
         private void CloseHost(object sender, RoutedEventArgs e)
         {
             Close();
         }
 
         /// <summary>
-        /// However the window closes, the host closes the component with it.
+        /// However the window closes, the host keeps the report window's place and state for the
+        /// next start and closes the component with it.
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
             if (!e.Cancel)
             {
+                File.WriteAllLines(Program.ReportingWindowURI, new[] { app.GetReportingWindowProperties(), app.IsReportingWindowMaximized().ToString(), app.IsReportingViewOpen().ToString() });
                 app.Close();
             }
         }

@@ -28,14 +28,14 @@ namespace Host
 
         public string Type { get; private set; }
 
-        public virtual InstructionStatus Status { get { return InstructionStatus.Undefined; } }
+        public InstructionStatus Status { get { return InstructionStatus.Undefined; } }
 
         /// <summary>
         /// The position in the host's program.
         /// </summary>
         public int Index { get; private set; }
 
-        public IList<InstructionProperty> Properties { get { return properties; } }
+        public virtual IList<InstructionProperty> Properties { get { return properties; } }
 
         public object Clone()
         {

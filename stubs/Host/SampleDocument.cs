@@ -23,12 +23,8 @@ namespace Host
     /// </summary>
     public class SampleDocument : IDocument, INotifyPropertyChanged
     {
-        /// <summary>
-        /// Room kept on each page for the header and the feature header.
-        /// </summary>
-        private const double HeaderHeight = 160;
-
         private readonly List<Instruction> instructions = new List<Instruction>();
+        private readonly Item columnTitles;
         private Item header;
 
         public SampleDocument()
@@ -49,11 +45,16 @@ namespace Host
             Machine = new Machine { Name = "Sample Machine", SerialNumber = "SN-0001" };
             FileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Sample Part.pdf");
 
-            Pages = new Pages(this);
+            // The header, the feature header and the column titles every page shows are measured
+            // before the first page, which sizes its filler from PageContentHeight.
             Templates = new Templates(this);
             Grid saved = Templates.Items.OfType<Grid>().FirstOrDefault(grid => grid.Name == TemplateName);
             Header = saved != null ? new Grid(saved, this) : new Grid(this);
             FeatureHeader = new Item(this, new BorderProperty { Height = 8 });
+            FeatureHeader.SetRenderHeight();
+            columnTitles = new Item(this, "InstructionsHeaderClassic");
+            columnTitles.SetRenderHeight();
+            Pages = new Pages(this);
             Schematic = new Item(this, new BorderProperty { Height = 200 });
 
             AddSampleInstructions();
@@ -75,7 +76,8 @@ namespace Host
         public Templates Templates { get; private set; }
         public Pages Pages { get; private set; }
         /// <summary>
-        /// Tells the pages when the report picks another header template.
+        /// Measured when it is set, for the room each page keeps; tells the pages when the report
+        /// picks another header template.
         /// </summary>
         public Item Header
         {
@@ -83,6 +85,7 @@ namespace Host
             set
             {
                 header = value;
+                header.SetRenderHeight();
                 if (PropertyChanged != null)
                     PropertyChanged(this, new PropertyChangedEventArgs("Header"));
             }
@@ -109,6 +112,11 @@ namespace Host
         public double FooterHeight { get { return 24; } }
         public double PageContentWidth { get { return PageWidth - Margin.Left - Margin.Right; } }
         public double PageContentHeight { get { return PageHeight - Margin.Top - Margin.Bottom - HeaderHeight - FooterHeight; } }
+
+        /// <summary>
+        /// Room kept on each page for the header shown, the feature header and the column titles.
+        /// </summary>
+        private double HeaderHeight { get { return Header.RenderHeight + FeatureHeader.RenderHeight + columnTitles.RenderHeight; } }
         #endregion
 
         #region Part, company and machine
@@ -216,8 +224,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Text items follow their flags; features follow the property filter. Exported
-        /// properties show every feature: the stand-in has no export data.
+        /// Text items follow their flags; a feature is shown when the property filter leaves it a
+        /// row.
         /// </summary>
         private bool IsShown(Instruction instruction)
         {
@@ -230,20 +238,13 @@ namespace Host
                 return DisplayTextPrompts;
             }
             Feature feature = (Feature)instruction;
-            if (DisplayTolerancedProperties)
-            {
-                return feature.AllTolerances.Any(tolerance => tolerance.IsToleranced);
-            }
-            if (DisplayOutOfToleranceProperties)
-            {
-                return feature.AllTolerances.Any(tolerance => tolerance.IsOutOfTolerance);
-            }
-            return true;
+            return feature.BilateralTolerances.Count + feature.Tolerances.Count + feature.Properties.Count > 0;
         }
 
         /// <summary>
         /// Bilateral tolerances in and out of tolerance, one with no lower limit, form tolerances
-        /// in and out, and double, text and time properties.
+        /// in and out, and double, text and time properties; the rows added with true are the
+        /// exported ones.
         /// </summary>
         private void AddSampleInstructions()
         {
@@ -255,28 +256,28 @@ namespace Host
             text.Properties.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_TEXT, "Text", "Clean the part before measuring."));
 
             Feature circle = new Feature(this, featureKey, "Circle 1", Instruction_Class_Type.IC_Circle, "Circle", 2, system);
-            circle.BilateralTolerances.Add(new BilateralTolerance(circle, this, PROPERTY_TYPE.PROP_DIAMETER, "Diameter", 0.02003, 0.02, 0.00005, -0.00005));
-            circle.BilateralTolerances.Add(new BilateralTolerance(circle, this, PROPERTY_TYPE.PROP_POS_X, "X", 0.01002, 0.01, 0.00001, -0.00001));
-            circle.Tolerances.Add(new FormTolerance(circle, this, PROPERTY_TYPE.PROP_CIRCULARITY, "Circularity", 0.000004, 0.00001));
-            circle.Properties.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_POS_Y, "Y", 0.015));
-            circle.Properties.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_STATION_NAME, "Station", "Station 1"));
-            circle.Properties.Add(new InstructionPropertyDateTime(this, PROPERTY_TYPE.PROP_TIME, "Measured", TimeRunStarted));
+            circle.Add(new BilateralTolerance(circle, this, PROPERTY_TYPE.PROP_DIAMETER, "Diameter", 0.02003, 0.02, 0.00005, -0.00005), true);
+            circle.Add(new BilateralTolerance(circle, this, PROPERTY_TYPE.PROP_POS_X, "X", 0.01002, 0.01, 0.00001, -0.00001), false);
+            circle.Add(new FormTolerance(circle, this, PROPERTY_TYPE.PROP_CIRCULARITY, "Circularity", 0.000004, 0.00001), false);
+            circle.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_POS_Y, "Y", 0.015), true);
+            circle.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_STATION_NAME, "Station", "Station 1"), false);
+            circle.Add(new InstructionPropertyDateTime(this, PROPERTY_TYPE.PROP_TIME, "Measured", TimeRunStarted), false);
 
             Feature plane = new Feature(this, featureKey, "Plane 1", Instruction_Class_Type.IC_Plane, "Plane", 3, system);
-            plane.Tolerances.Add(new FormTolerance(plane, this, PROPERTY_TYPE.PROP_FLATNESS, "Flatness", 0.000012, 0.00001));
-            plane.Properties.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_POS_Z, "Z", 0.0));
+            plane.Add(new FormTolerance(plane, this, PROPERTY_TYPE.PROP_FLATNESS, "Flatness", 0.000012, 0.00001), true);
+            plane.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_POS_Z, "Z", 0.0), false);
 
             Instruction prompt = new Instruction(this, textKey, "Prompt 1", Instruction_Class_Type.IC_TextPrompt, "Text Prompt", 4);
             prompt.Properties.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_TEXT, "Text", "Clamp the part on the fixture."));
 
             Feature line = new Feature(this, featureKey, "Line 1", Instruction_Class_Type.IC_Line, "Line", 5, system);
-            line.Properties.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_LENGTH, "Length", 0.05));
-            line.Properties.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_ANGLE_2D, "Angle", 30 * radians_per_degree));
-            line.Properties.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_TEXT, "Comment", "Edge of the top face"));
+            line.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_LENGTH, "Length", 0.05), true);
+            line.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_ANGLE_2D, "Angle", 30 * radians_per_degree), false);
+            line.Add(new InstructionPropertyString(this, PROPERTY_TYPE.PROP_TEXT, "Comment", "Edge of the top face"), false);
 
             Feature hole = new Feature(this, featureKey, "Circle 2", Instruction_Class_Type.IC_Circle, "Circle", 6, system);
-            hole.BilateralTolerances.Add(new BilateralTolerance(hole, this, PROPERTY_TYPE.PROP_DIAMETER, "Diameter", 0.00799, 0.008, 0.00002, double.NaN));
-            hole.Properties.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_RADIUS, "Radius", 0.003995));
+            hole.Add(new BilateralTolerance(hole, this, PROPERTY_TYPE.PROP_DIAMETER, "Diameter", 0.00799, 0.008, 0.00002, double.NaN), false);
+            hole.Add(new InstructionPropertyDouble(this, PROPERTY_TYPE.PROP_RADIUS, "Radius", 0.003995), false);
 
             instructions.AddRange(new[] { text, circle, plane, prompt, line, hole });
         }
