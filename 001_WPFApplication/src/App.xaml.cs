@@ -314,14 +314,14 @@ namespace WPFApplication
                 {
                     Directory.CreateDirectory(ReportingDirectory);
                 }
+
+                //Always delete the templates.xml.
+                File.Delete(ReportingHeaderTemplatesURI);
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
             }
-
-            //Always delete the templates.xml.
-            File.Delete(ReportingHeaderTemplatesURI);
         }
 
         private void SetResources()

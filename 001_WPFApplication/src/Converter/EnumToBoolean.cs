@@ -16,13 +16,13 @@ namespace WPFApplication.Converter
         } //end Convert
 
         /// <summary>
-        /// Only a checked state writes back; unchecking returns Binding.DoNothing so the source
-        /// keeps the value chosen by another button.
+        /// Only a checked state writes back, the enum value the parameter names; unchecking returns
+        /// Binding.DoNothing so the source keeps the value chosen by another button.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value.Equals(true))
-                return parameter;
+                return Enum.Parse(targetType, parameter.ToString());
             return Binding.DoNothing;
         } //end ConvertBack
     } //end EnumToBoolean

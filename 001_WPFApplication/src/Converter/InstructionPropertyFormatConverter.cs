@@ -30,9 +30,9 @@ namespace WPFApplication.Converter
             {
                 // property
                 InstructionProperty instructionProperty = (InstructionProperty)values[1];
-                // A null value in the first position throws here. Any other type with another
-                // property type falls through to the final return unchanged.
-                if (values[0].GetType() == typeof(double))
+                // A null value, or any other type with another property type, falls through to
+                // the final return unchanged.
+                if (values[0] is double)
                 {
                     double value = (double)values[0];
                     if (double.IsNaN(value))
@@ -43,7 +43,7 @@ namespace WPFApplication.Converter
                     }
                     return FormatProperty(value, instructionProperty.Type, instructionProperty.Document, targetType);
                 }
-                else if (values[0].GetType() == typeof(DateTime) &&
+                else if (values[0] is DateTime &&
                     instructionProperty.Type == DSMetrology.PROPERTY_TYPE.PROP_TIME)
                 {
                     // The timestamp is converted to local time for display.

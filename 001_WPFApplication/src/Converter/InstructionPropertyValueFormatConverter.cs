@@ -28,8 +28,8 @@ namespace WPFApplication.Converter
             {
                 // property
                 InstructionProperty instructionProperty = (InstructionProperty)values[1];
-                // A null value in the first position throws here.
-                if (values[0].GetType() == typeof(double))
+                // A null value in the first position falls through to the final return unchanged.
+                if (values[0] is double)
                 {
                     double value = (double)values[0];
                     if (double.IsNaN(value))

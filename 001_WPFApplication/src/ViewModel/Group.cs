@@ -18,15 +18,17 @@ namespace WPFApplication.ViewModel
             items = new ObservableCollection<Item>();
         }
         /// <summary>
-        /// The copy shares the source group's collection rather than cloning it, and re-points
-        /// every child at the new document, so the source group's children change document too.
+        /// The copy holds its own collection of children copied for the new document, so the
+        /// source group and its children are left as they are. A child of a type other than
+        /// these is the same object in both.
         /// </summary>
         public Group(Group group, IDocument document) : base(group, document)
         {
-            items = group.items;
-            foreach (Item item in items)
+            items = new ObservableCollection<Item>();
+            foreach (Item item in group.items)
             {
-                item.Document = document;
+                items.Add(item is Text ? new Text((Text)item, document) : item is Grid ? new Grid((Grid)item, document) :
+                    item is Group ? new Group((Group)item, document) : item.GetType() == typeof(Item) ? new Item(item, document) : item);
             }
         }
         public Group(IDocument document) : base(document, typeof(Group).Name)

@@ -533,20 +533,41 @@ namespace WPFApplication.ViewModel
                         progressWindow.ProgressBar.Maximum = numberOfPages;
                     }), DispatcherPriority.Input);
 
-                    var xpsDocument = new XpsDocument(randomFileName, FileAccess.ReadWrite);
-                    var writer = XpsDocument.CreateXpsDocumentWriter(xpsDocument);
-                    var visualToXpsDocument = (VisualsToXpsDocument)writer.CreateVisualsCollator();
-                    for (var i = 0; i < numberOfPages; i++)
+                    XpsDocument xpsDocument = null;
+                    VisualsToXpsDocument visualToXpsDocument;
+                    try
                     {
-                        // The loop variable is copied because the queued lambda runs later. A
-                        // for-loop shares one variable across iterations, so capturing i directly
-                        // would report the final count for every page.
-                        var page = i;
-                        var documentPage = this.document.Pages.GetPage(page);
-                        // The page is disposed even when Write throws.
-                        try { visualToXpsDocument.Write(documentPage.Visual); }
-                        finally { if (documentPage != null) documentPage.Dispose(); }
-                        progressWindow.Dispatcher.BeginInvoke((Action)(() => { progressWindow.ProgressBar.Value = page + 1; }), DispatcherPriority.Input);
+                        xpsDocument = new XpsDocument(randomFileName, FileAccess.ReadWrite);
+                        var writer = XpsDocument.CreateXpsDocumentWriter(xpsDocument);
+                        visualToXpsDocument = (VisualsToXpsDocument)writer.CreateVisualsCollator();
+                        for (var i = 0; i < numberOfPages; i++)
+                        {
+                            // The loop variable is copied because the queued lambda runs later. A
+                            // for-loop shares one variable across iterations, so capturing i directly
+                            // would report the final count for every page.
+                            var page = i;
+                            var documentPage = this.document.Pages.GetPage(page);
+                            // The page is disposed even when Write throws.
+                            try { visualToXpsDocument.Write(documentPage.Visual); }
+                            finally { if (documentPage != null) documentPage.Dispose(); }
+                            progressWindow.Dispatcher.BeginInvoke((Action)(() => { progressWindow.ProgressBar.Value = page + 1; }), DispatcherPriority.Input);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A temporary file that cannot be written closes the progress window and
+                        // clears Printing, so the modal dialog does not wait forever.
+                        if (xpsDocument != null) xpsDocument.Close();
+                        if (File.Exists(randomFileName))
+                            File.Delete(randomFileName);
+                        progressWindow.Dispatcher.BeginInvoke((Action)(() => { progressWindow.Close(); }), DispatcherPriority.Input);
+                        this.document.Printing = false;
+                        UpdateView();
+                        var error = "Error";
+                        try { error = WPFApplication.Properties.Resources.ResourceManager.GetString("Error"); }
+                        catch (Exception e) { Log.Error(e.Message); }
+                        DisplayFileErrorMessage(ex.Message, error);
+                        return;
                     }
 
                     // Ending the batch and closing the package are queued as a separate operation
@@ -631,13 +652,17 @@ namespace WPFApplication.ViewModel
 
                 App.ReportingDispatcher.BeginInvoke(((Action)(() =>
                 {
+                    document.PrintSize = printTicket.PageMediaSize;
+                    // A ticket without an orientation is treated as Portrait.
+                    document.PageOrientation = printTicket.PageOrientation.HasValue ? (PageOrientation)printTicket.PageOrientation.Value : PageOrientation.Portrait;
+
                     document.Schematic.SetRenderHeight();
 
                     foreach (var page in document.Pages.Items)
                         page.SetContentsRenderHeight();
 
-                    // Pages are laid out here, before the printer's size and orientation are
-                    // assigned below.
+                    // Pages are laid out here, after the printer's size and orientation are
+                    // assigned above.
                     document.Pages.RePaginate().Wait();
 
                     var randomFileName = App.ReportingDirectory + Path.GetRandomFileName();
@@ -655,35 +680,50 @@ namespace WPFApplication.ViewModel
 
                     if (selectedPrinter != null)
                     {
-                        // The job description is what appears in the print queue for this job.
-                        selectedPrinter.CurrentJobSettings.Description = description;
-                        var xpsDocument = new XpsDocument(randomFileName, FileAccess.ReadWrite);
-                        var writer = PrintQueue.CreateXpsDocumentWriter(selectedPrinter);
-                        // Every ticket request from the writer receives the caller's ticket.
-                        writer.WritingPrintTicketRequired += (obj, args) => { args.CurrentPrintTicket = printTicket; };
-                        document.PrintSize = printTicket.PageMediaSize;
-                        // A ticket without an orientation is treated as Portrait.
-                        document.PageOrientation = printTicket.PageOrientation.HasValue ? (PageOrientation)printTicket.PageOrientation.Value : PageOrientation.Portrait;
-
-                        var visualToXpsDocument = (VisualsToXpsDocument)writer.CreateVisualsCollator();
-                        for (var i = 0; i < numberOfPages; i++)
+                        XpsDocument xpsDocument = null;
+                        try
                         {
-                            var page = i;
-                            var documentPage = this.document.Pages.GetPage(page);
-                            visualToXpsDocument.Write(documentPage.Visual);
-                            documentPage.Dispose();
-                            progressWindow.Dispatcher.BeginInvoke((Action)(() => { progressWindow.ProgressBar.Value = page + 1; }), DispatcherPriority.Input);
+                            // The job description is what appears in the print queue for this job.
+                            selectedPrinter.CurrentJobSettings.Description = description;
+                            xpsDocument = new XpsDocument(randomFileName, FileAccess.ReadWrite);
+                            var writer = PrintQueue.CreateXpsDocumentWriter(selectedPrinter);
+                            // Every ticket request from the writer receives the caller's ticket.
+                            writer.WritingPrintTicketRequired += (obj, args) => { args.CurrentPrintTicket = printTicket; };
+
+                            var visualToXpsDocument = (VisualsToXpsDocument)writer.CreateVisualsCollator();
+                            for (var i = 0; i < numberOfPages; i++)
+                            {
+                                var page = i;
+                                var documentPage = this.document.Pages.GetPage(page);
+                                visualToXpsDocument.Write(documentPage.Visual);
+                                documentPage.Dispose();
+                                progressWindow.Dispatcher.BeginInvoke((Action)(() => { progressWindow.ProgressBar.Value = page + 1; }), DispatcherPriority.Input);
+                            }
+
+                            App.ReportingDispatcher.BeginInvoke((Action)(() =>
+                            {
+                                visualToXpsDocument.EndBatchWrite();
+                                xpsDocument.Close();
+                                this.document.Printing = false;
+                                UpdateView();
+                                if (File.Exists(randomFileName))
+                                    File.Delete(randomFileName);
+                            }), DispatcherPriority.Input);
                         }
-
-                        App.ReportingDispatcher.BeginInvoke((Action)(() =>
+                        catch (Exception ex)
                         {
-                            visualToXpsDocument.EndBatchWrite();
-                            xpsDocument.Close();
-                            this.document.Printing = false;
-                            UpdateView();
-                            if (File.Exists(randomFileName))
-                                File.Delete(randomFileName);
-                        }), DispatcherPriority.Input);
+                            // A temporary file or page that cannot be written clears Printing and
+                            // shows the error; the progress window is closed below.
+                            if (xpsDocument != null) xpsDocument.Close();
+                            App.ReportingDispatcher.BeginInvoke((Action)(() =>
+                            {
+                                this.document.Printing = false;
+                                UpdateView();
+                                if (File.Exists(randomFileName))
+                                    File.Delete(randomFileName);
+                                DisplayFileErrorMessage(ex.Message, WPFApplication.Properties.Resources.ResourceManager.GetString("Error"));
+                            }), DispatcherPriority.Input);
+                        }
                     }
                     else
                         App.ReportingDispatcher.BeginInvoke((Action)(() =>
@@ -694,6 +734,9 @@ namespace WPFApplication.ViewModel
                                 File.Delete(randomFileName);
                             DisplayFileErrorMessage(WPFApplication.Properties.Resources.ResourceManager.GetString("Printer_Not_Found"),WPFApplication.Properties.Resources.ResourceManager.GetString("Error"));
                         }), DispatcherPriority.Input);
+
+                    // The print server and its queues are released after the work queued above.
+                    App.ReportingDispatcher.BeginInvoke((Action)(() => { localPrintQueues.Dispose(); localServer.Dispose(); }), DispatcherPriority.Input);
 
                     // The progress window is closed whether or not the printer was found.
                     progressWindow.Dispatcher.BeginInvoke((Action)(() =>
@@ -863,9 +906,11 @@ namespace WPFApplication.ViewModel
                                         }
                                     }
 
+                                    // Copied, as the queued lambda runs after the loop has moved on.
+                                    var pagesWritten = i + 1;
                                     Dispatcher.CurrentDispatcher.BeginInvoke((Action)(() =>
                                     {
-                                        printProgress.ProgressBar.Value = i + 1;
+                                        printProgress.ProgressBar.Value = pagesWritten;
                                     }), DispatcherPriority.Input);
                                 }
                             }

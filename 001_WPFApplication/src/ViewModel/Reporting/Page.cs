@@ -80,8 +80,8 @@ namespace WPFApplication.ViewModel.Reporting
         private void DisposeResources()
         {
             if (!disposed) {
-                foreach (Item item in Instructions.Items) {
-                    ((IInstruction)item).Dispose();
+                foreach (IInstruction instruction in Instructions.Items.OfType<IInstruction>()) {
+                    instruction.Dispose();
                 }
                 disposed = true;
             }

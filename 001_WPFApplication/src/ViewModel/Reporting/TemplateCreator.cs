@@ -123,7 +123,10 @@ namespace WPFApplication.ViewModel.Reporting
             dispatcherTimer.Start();
         } //end TemplateCreator
 
-        public View.TemplateCreator View { get { return view; } set { view = value; } }
+        /// <summary>
+        /// The timer stops when the view closes, on save or cancel, so it no longer holds either.
+        /// </summary>
+        public View.TemplateCreator View { get { return view; } set { view = value; view.Closed += (sender, e) => dispatcherTimer.Stop(); } }
 
         private void InitializeName()
         {
