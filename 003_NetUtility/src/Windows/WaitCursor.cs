@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace NetUtility.Windows
 {
@@ -10,20 +11,23 @@ namespace NetUtility.Windows
     public class WaitCursor : IDisposable
     {
         private Cursor previousCursor;
+        private Dispatcher dispatcher;
 
         public WaitCursor()
         {
+            this.dispatcher = Dispatcher.CurrentDispatcher;
             // The earlier override is kept so that nested instances restore in order.
             this.previousCursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = Cursors.Wait;
         }
 
         /// <summary>
-        /// If Dispose is never called, the cursor is restored only when the object is finalized.
+        /// If Dispose is never called, the cursor is restored only when the object is finalized,
+        /// on the thread that created it, since the finalizer thread has no input state.
         /// </summary>
         ~WaitCursor()
         {
-            Mouse.OverrideCursor = previousCursor;
+            dispatcher.BeginInvoke((Action)(() => { Mouse.OverrideCursor = previousCursor; }));
         }
         #region IDisposable Members     
         public void Dispose() // Use this method to immediately restore the previous cursor.
