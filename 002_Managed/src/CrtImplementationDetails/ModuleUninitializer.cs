@@ -15,14 +15,13 @@ namespace CrtImplementationDetails
 		[System.Security.SecuritySafeCritical]
 		internal void AddHandler(EventHandler handler)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
-				System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-				// Enter sets flag only once the lock is held, so the finally block releases it
+				// Enter sets lockTaken only once the lock is held, so the finally block releases it
 				// only if it was taken.
-				System.Threading.Monitor.Enter(@lock, ref flag);
+				System.Threading.Monitor.Enter(@lock, ref lockTaken);
 				// Prepares the handler when it is added so it does not need preparing while the
 				// domain is unloading.
 				System.Runtime.CompilerServices.RuntimeHelpers.PrepareDelegate(handler);
@@ -30,7 +29,7 @@ namespace CrtImplementationDetails
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					System.Threading.Monitor.Exit(@lock);
 				}
@@ -60,12 +59,11 @@ namespace CrtImplementationDetails
 		[System.Security.SecurityCritical]
 		private void SingletonDomainUnload(object source, EventArgs arguments)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
-				System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-				System.Threading.Monitor.Enter(@lock, ref flag);
+				System.Threading.Monitor.Enter(@lock, ref lockTaken);
 
 				var enumerator = GetEnumerator();
 				try
@@ -78,16 +76,12 @@ namespace CrtImplementationDetails
 				}
 				finally
 				{
-					IDisposable disposable;
-					if ((disposable = (enumerator as IDisposable)) != null)
-					{
-						disposable.Dispose();
-					}
+					(enumerator as IDisposable)?.Dispose();
 				}
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					System.Threading.Monitor.Exit(@lock);
 				}
