@@ -66,9 +66,9 @@ namespace WPFApplication.AttachedProperty
         private static void SetBilateralToleranceBar(Canvas canvas, BilateralTolerance tolerance)
         {
             bool hasLower = !double.IsNaN(tolerance.Lower);
-            bool hasupper = !double.IsNaN(tolerance.Upper);
+            bool hasUpper = !double.IsNaN(tolerance.Upper);
             double min = hasLower ? tolerance.Nominal + tolerance.Lower : tolerance.Nominal;
-            double max = hasupper ? tolerance.Nominal + tolerance.Upper : tolerance.Nominal;
+            double max = hasUpper ? tolerance.Nominal + tolerance.Upper : tolerance.Nominal;
             double midPoint = (min + max) / 2;
             double midPointPosition = GetMidPointPosition(canvas, midPoint, min, max);
             double nominalPosition = GetNominalPosition(canvas, tolerance.Nominal, min, max);
@@ -89,12 +89,12 @@ namespace WPFApplication.AttachedProperty
             SolidColorBrush brush = (SolidColorBrush)new BrushConverter().ConvertFrom("#dd00ff00");
             // True when exactly one limit is given. Min or max then equals the nominal, and the
             // fill is a default, transparent brush.
-            bool actualEqualtoNominal = hasupper ^ hasLower;
+            bool oneLimitOnly = hasUpper ^ hasLower;
             if (tolerance.IsOutOfTolerance)
             {
                 brush = (SolidColorBrush)new BrushConverter().ConvertFrom("#ddff0000");
             }
-            else if (actualEqualtoNominal)
+            else if (oneLimitOnly)
             {
                 brush = new SolidColorBrush();
             }
@@ -134,11 +134,11 @@ namespace WPFApplication.AttachedProperty
                     actualPosition -= 3;
                 }
             }
-            else if (actualEqualtoNominal)
+            else if (oneLimitOnly)
             {
                 // With one limit, a value beyond the missing side is clamped to the edge; the 5 px
                 // shift moves the marker past it.
-                if (!hasupper && tolerance.Value > tolerance.Nominal)
+                if (!hasUpper && tolerance.Value > tolerance.Nominal)
                 {
                     actualPosition += 5;
                 }

@@ -190,7 +190,7 @@ namespace WPFApplication.Converter
                 case LengthUnits.Metric:
                     return 1000.0;
                 case LengthUnits.English:
-                    return 1000.0 / 25.4;
+                    return inches_per_meter;
             }
             return 1.0;
         }
@@ -264,7 +264,7 @@ namespace WPFApplication.Converter
         /// <param name="conversion">The conversion.</param>
         /// <param name="precision">The precision.</param>
         /// <returns></returns>
-        private static string DoubleToString2(double value, double conversion, int precision)
+        private static string DoubleToFixedString(double value, double conversion, int precision)
         {
             if (conversion != 1.0)
             {
@@ -307,7 +307,7 @@ namespace WPFApplication.Converter
         {
             // The composite "{0}" gives the shortest round-trip form with the shared decimal
             // separator. The document is not used.
-            string strValue = string.Format(Utility.TypeConverter.NumberFormat, new StringBuilder("{0}").ToString(), value);
+            string strValue = string.Format(Utility.TypeConverter.NumberFormat, "{0}", value);
             return strValue;
         }
 
@@ -328,7 +328,7 @@ namespace WPFApplication.Converter
             {
                 precision--;
             }
-            string strValue = DoubleToString2(value, conversion, precision);
+            string strValue = DoubleToFixedString(value, conversion, precision);
             return strValue;
         }
         
@@ -343,7 +343,7 @@ namespace WPFApplication.Converter
             int precision = GetPrecision(document);
             double conversion = GetConversion(document);
             // Volume scales by the cube of the factor. Two fewer decimals are shown, floored at 0,
-            // and DoubleToString2 then raises that to 1.
+            // and DoubleToFixedString then raises that to 1.
             conversion = conversion * conversion * conversion;
             if (precision > 0)
             {
@@ -353,7 +353,7 @@ namespace WPFApplication.Converter
                     precision = 0;
                 }
             }
-            string strValue = DoubleToString2(value, conversion, precision);
+            string strValue = DoubleToFixedString(value, conversion, precision);
             return strValue;
         }
         
@@ -367,7 +367,7 @@ namespace WPFApplication.Converter
         {
             int precision = GetPrecision(document);
             double conversion = GetConversion(document);
-            return DoubleToString2(value, conversion, precision);
+            return DoubleToFixedString(value, conversion, precision);
         }
 
         /// <summary>
@@ -412,7 +412,7 @@ namespace WPFApplication.Converter
             }
             else if (document.LengthUnits == LengthUnits.English)
             {
-                conversion = 1000.0 / 25.4;
+                conversion = inches_per_meter;
             }
 
             // This matches the squared factor that AreaToString uses, so the numeric and text
@@ -435,7 +435,7 @@ namespace WPFApplication.Converter
             }
             else if (document.LengthUnits == LengthUnits.English)
             {
-                conversion = 1000.0 / 25.4;
+                conversion = inches_per_meter;
             }
 
             // This matches the cubed factor that VolumeToString uses.
@@ -456,7 +456,7 @@ namespace WPFApplication.Converter
             }
             else if (document.LengthUnits == LengthUnits.English)
             {
-                return value * (1000.0 / 25.4);
+                return value * inches_per_meter;
             }
             // Any unit other than millimetres or inches returns the stored value unchanged.
             return value;

@@ -56,7 +56,7 @@ namespace WPFApplication.View
             }
             // Maximizing is deferred to Loaded so the restored bounds become the normal-state
             // bounds behind the maximized window.
-            this.Loaded += (param0, param1) =>
+            this.Loaded += (sender, e) =>
             {
                 if (windowMaximized)
                 {

@@ -214,7 +214,7 @@ namespace WPFApplication.ViewModel.Reporting
                     // share the page width evenly.
                     if (value > MaximumNumberOfColumns) value = MaximumNumberOfColumns;
                     List<ColumnDefinition> columnDefinitions = new List<ColumnDefinition>();
-                    for (int colums = 0; colums < value; colums++)
+                    for (int columns = 0; columns < value; columns++)
                     {
                         columnDefinitions.Add(new ColumnDefinition()
                         {
