@@ -10,7 +10,7 @@ namespace WPFApplication.Template
     /// Placement and border of an item: its grid cell and span, size (NaN = unset), brushes,
     /// visibility and thicknesses. Brushes and thicknesses are stored as strings so they serialize.
     /// </summary>
-    [DataContract(Name = "BorderProperty", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "BorderProperty", Namespace = App.GalbeNorNameSpace)]
     public class BorderProperty : INotifyPropertyChanged
     {
         [DataMember]

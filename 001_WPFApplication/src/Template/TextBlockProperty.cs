@@ -7,7 +7,7 @@ namespace WPFApplication.Template
     /// <summary>
     /// Font of a text item; the family is stored by name so it serializes.
     /// </summary>
-    [DataContract(Name = "TextBlockProperty", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "TextBlockProperty", Namespace = App.GalbeNorNameSpace)]
     public class TextBlockProperty
     {
         [DataMember]

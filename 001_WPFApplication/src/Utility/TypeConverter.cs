@@ -258,9 +258,9 @@ namespace WPFApplication.Utility
             // worked out from the magnitude.
             double value = Math.Abs(degree);
             int degrees = (int)Math.Floor(value);
-            value = (value - degrees) * 60.0;
+            value = (value - degrees) * parts_per_mm_ss;
             int minutes = (int)Math.Floor(value);
-            value = (value - minutes) * 60.0;
+            value = (value - minutes) * parts_per_mm_ss;
             int seconds = (int)Math.Floor(value);
             double seconds_diff = value - seconds;
             // If the fraction of a second rounds up to a whole second at the shown precision, it
@@ -304,7 +304,7 @@ namespace WPFApplication.Utility
         /// <returns>A double.</returns>
         public static double RadiansToDegree(double radians)
         {
-            return (radians * (180.0 / Math.PI));
+            return radians * degrees_per_radian;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace WPFApplication.ViewModel
     /// Row and column sizes are stored as strings so they serialize; the list properties rebuild
     /// definition objects from them on every read.
     /// </summary>
-    [DataContract(Name = "Grid", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "Grid", Namespace = App.GalbeNorNameSpace)]
     public class Grid : Group
     {
         [DataMember]

@@ -7,7 +7,7 @@ namespace WPFApplication.ViewModel
     /// <summary>
     /// Base for items that hold child items; the child collection is serialized with the group.
     /// </summary>
-    [DataContract(Name = "Group", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "Group", Namespace = App.GalbeNorNameSpace)]
     public class Group : Item
     {
         [DataMember]

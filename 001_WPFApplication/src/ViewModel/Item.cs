@@ -10,7 +10,7 @@ namespace WPFApplication.ViewModel
     /// Base of every report item: a name, the key of the data template that shows it and its
     /// border settings. The document is not serialized; a copy made with a document binds it.
     /// </summary>
-    [DataContract(Name = "Item", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "Item", Namespace = App.GalbeNorNameSpace)]
     public class Item : INotifyPropertyChanged
     {
         [DataMember]

@@ -11,7 +11,7 @@ namespace WPFApplication.ViewModel
     /// <summary>
     /// The text item.
     /// </summary>
-    [DataContract(Name = "Text", Namespace = "https://www.galbenor.com")]
+    [DataContract(Name = "Text", Namespace = App.GalbeNorNameSpace)]
     class Text : Item
     {
         /// <summary>
