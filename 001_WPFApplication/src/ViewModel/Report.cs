@@ -416,9 +416,9 @@ namespace WPFApplication.ViewModel
                             var printProgress = new View.Progress(caption) {WindowStartupLocation = WindowStartupLocation.CenterOwner};
                             printProgress.ProgressBar.Minimum = 0;
                             printProgress.ProgressBar.Value = 0;
-                            // The helper is kept only for its side effect: the native owner handle
+                            // The helper is created only for its side effect: the native owner handle
                             // lets CenterOwner place the progress window over the main window.
-                            var windowInteropHelper = new WindowInteropHelper(printProgress) {Owner = document.CynoTiaWindowHandle};
+                            new WindowInteropHelper(printProgress) {Owner = document.CynoTiaWindowHandle};
 
                             PrintDocument(printerName, printTicket, description, printProgress);
 
@@ -488,7 +488,7 @@ namespace WPFApplication.ViewModel
                 var printProgress = new View.Progress(caption) { WindowStartupLocation = WindowStartupLocation.CenterOwner };
                 printProgress.ProgressBar.Minimum = 0;
                 printProgress.ProgressBar.Value = 0;
-                var windowInteropHelper = new WindowInteropHelper(printProgress) {Owner = document.CynoTiaWindowHandle};
+                new WindowInteropHelper(printProgress) {Owner = document.CynoTiaWindowHandle};
                 WriteDocument(fileName, printProgress);
             }), DispatcherPriority.Normal);
         }
@@ -811,7 +811,7 @@ namespace WPFApplication.ViewModel
                 printProgress.ProgressBar.Minimum = 0;
                 printProgress.ProgressBar.Value = 0;
                 printProgress.ProgressBar.IsIndeterminate = true;
-                var windowInteropHelper = new WindowInteropHelper(printProgress) {
+                new WindowInteropHelper(printProgress) {
                     Owner = document.CynoTiaWindowHandle
                 };
 
@@ -848,13 +848,11 @@ namespace WPFApplication.ViewModel
                                     
                                     foreach (var instruction in page.GetInstructions())
                                     {
-                                        var currentInstruction = instruction;
-
-                                        xlsxDocument.Insert(worksheet, "A", ++row, currentInstruction.Name);
-                                        xlsxDocument.Insert(worksheet, "B", row, currentInstruction.Type);
-                                        if (currentInstruction is IFeature)
+                                        xlsxDocument.Insert(worksheet, "A", ++row, instruction.Name);
+                                        xlsxDocument.Insert(worksheet, "B", row, instruction.Type);
+                                        if (instruction is IFeature)
                                         {
-                                            var feature = (IFeature) currentInstruction;
+                                            var feature = (IFeature) instruction;
                                             xlsxDocument.Insert(worksheet, "C", row, feature.SystemName);
 
                                             // Bilateral rows follow the header: A label, B actual,
@@ -891,7 +889,7 @@ namespace WPFApplication.ViewModel
                                             }
                                         }
                                        
-                                        foreach (InstructionProperty instructionProperty in currentInstruction.Properties)
+                                        foreach (InstructionProperty instructionProperty in instruction.Properties)
                                         {
                                             xlsxDocument.Insert(worksheet, "A", ++row, instructionProperty.Label);
 
@@ -1028,7 +1026,7 @@ namespace WPFApplication.ViewModel
             {
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };
-            var windowInteropHelper = new WindowInteropHelper(messageWindow) { Owner = document.CynoTiaWindowHandle };
+            new WindowInteropHelper(messageWindow) { Owner = document.CynoTiaWindowHandle };
             messageWindow.ShowDialog();
         }
 

@@ -162,7 +162,7 @@ namespace WPFApplication.ViewModel.Reporting
         {
             double height = 0.0;
 
-            foreach (Item i in ((Group)Items[SchematicsId]).Items) {
+            foreach (Item i in Schematics.Items) {
                 height += i.RenderHeight;
             }
             foreach (Item i in Instructions.Items) {
@@ -443,7 +443,7 @@ namespace WPFApplication.ViewModel.Reporting
         /// </summary>
         public bool AddSchematic(Item schematic)
         {
-            ((Group)Items[SchematicsId]).Items.Add(schematic);
+            Schematics.Items.Add(schematic);
             return true;
         }
 

@@ -220,12 +220,11 @@ namespace WPFApplication.ViewModel.Reporting
         public ICommand FormatCellCommand { get { return formatCellCommand; } }
 
         /// <summary>
-        /// Opens the modal format dialog on this cell, owned by the designer window when View is a
-        /// Window.
+        /// Opens the modal format dialog on this cell, owned by the designer window.
         /// </summary>
         private void FormatCell()
         {
-            CellFormat cellFormat = new CellFormat(this) { Owner = templateCreator.View as Window };
+            CellFormat cellFormat = new CellFormat(this) { Owner = templateCreator.View };
             cellFormat.ShowDialog();
         } //end FormatCell
 
